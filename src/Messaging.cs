@@ -124,7 +124,7 @@ namespace konnektor {
         public Message(MessageType type, byte[] body) {
             Type = type;
             Size = (uint)(32 + body.Length);
-            if(body.Length > this.Data.Length)
+            if(32 + body.Length > this.Data.Length)
                 this.Data = new byte[body.Length + 32];
 
             MemoryStream ms = new MemoryStream(Data);
