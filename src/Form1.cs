@@ -647,6 +647,9 @@ namespace konnektor
         /// </summary>
         private void connectEnd(object state)
         {
+            if (this.state != State.Connecting) // Cancelled.
+                return;
+
             if (connection.Connected) // Succesful connect.
             {
                 this.state = State.Connected;
@@ -675,6 +678,8 @@ namespace konnektor
         private void bCancel_Click(object sender, EventArgs e)
         {
             state = State.Listening;
+            // Closing the socket ends the pending connect, which connectEnd then leaves alone.
+            connection.Close();
             updateGUI();
         }
 

@@ -1,4 +1,3 @@
-using System.Net.Sockets;
 using System.Windows.Forms;
 using Xunit;
 
@@ -12,13 +11,8 @@ namespace konnektor.Tests
             Form1 form = Ui.Open();
             try
             {
-                string address = Utilities.GetIPAddress().ToString();
-                Assert.Equal(address, Ui.Field<Label>(form, "lAddress").Text);
-                using (TcpClient client = new TcpClient())
-                {
-                    client.Connect(address, 6581);
-                    Assert.True(client.Connected);
-                }
+                Assert.Equal(Utilities.GetIPAddress().ToString(), Ui.Field<Label>(form, "lAddress").Text);
+                Assert.True(Ui.Listens());
             }
             finally
             {

@@ -1,9 +1,9 @@
 using System;
+using System.Collections.Generic;
 using System.Net.Sockets;
 using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
-using konnektor;
 
 [assembly: Xunit.CollectionBehavior(DisableTestParallelization = true)]
 
@@ -15,7 +15,12 @@ namespace konnektor.Tests
     /// </summary>
     static class Ui
     {
+        [ThreadStatic]
         static System.Windows.Forms.Timer answerer;
+        /// <summary>The texts of the message boxes answered so far.</summary>
+        public static readonly List<string> Boxes = new List<string>();
+        /// <summary>How the next folder dialog is answered: OK when true, else Cancel.</summary>
+        public static bool Accept;
 
         public static Form1 Open()
         {
@@ -33,12 +38,20 @@ namespace konnektor.Tests
 
         static void answer(object sender, EventArgs e)
         {
+            // A box opened inside another's modal loop must close first, so the newest is answered.
+            Form top = null;
             foreach (Form box in Application.OpenForms)
-                if (box.GetType().Name == "MessageBoxForm")
-                {
-                    box.Close();
-                    return;
-                }
+                if (box.Visible && (box.GetType().Name == "MessageBoxForm" || box.GetType().Name == "DialogForm"))
+                    top = box;
+            if (top == null)
+                return;
+            if (top.GetType().Name == "DialogForm")
+                top.DialogResult = Accept ? DialogResult.OK : DialogResult.Cancel;
+            else
+            {
+                Boxes.Add((string)top.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(top));
+                top.BeginInvoke(new MethodInvoker(top.Close));
+            }
         }
 
         public static bool Until(Func<bool> done, int seconds = 10)
@@ -59,14 +72,86 @@ namespace konnektor.Tests
             return (T)typeof(Form1).GetField(name, BindingFlags.Instance | BindingFlags.NonPublic).GetValue(owner);
         }
 
-        /// <summary>Closes the window and frees its port and link, as the end of the process does.</summary>
-        public static void Close(Form1 form)
+        /// <summary>Calls one of the form's own handlers, as a click or a key does.</summary>
+        public static void Call(Form1 form, string handler, EventArgs e)
         {
-            form.Close();
-            Field<TcpListener>(form, "listener").Stop();
-            Socket connection = Field<Socket>(form, "connection");
-            if (connection != null)
-                connection.Close();
+            typeof(Form1).GetMethod(handler, BindingFlags.Instance | BindingFlags.NonPublic).Invoke(form, new object[] { form, e });
+        }
+
+        public static bool Shows(Form1 form, string panel)
+        {
+            return Field<Panel>(form, panel).Visible;
+        }
+
+        /// <summary>Types the address and clicks Connect, or presses Enter in the address box.</summary>
+        public static void Connect(Form1 form, string address, bool byEnter = false)
+        {
+            Field<TextBox>(form, "tAddress").Text = address;
+            if (byEnter)
+                Call(form, "tAddress_KeyDown", new KeyEventArgs(Keys.Return));
+            else
+                Call(form, "bConnect_Click", EventArgs.Empty);
+        }
+
+        /// <summary>Opens a listening window and a second one that connects to it by address.</summary>
+        public static Form1[] Pair(bool byEnter = false)
+        {
+            Form1 listening = Open();
+            Form1 connecting = Open();
+            Connect(connecting, Utilities.GetIPAddress().ToString(), byEnter);
+            Until(() => Shows(listening, "pnlConnected") && Shows(connecting, "pnlConnected"));
+            return new Form1[] { listening, connecting };
+        }
+
+        /// <summary>Connects a plain socket to the listening window and waits until it is accepted.</summary>
+        public static Socket Peer(Form1 form)
+        {
+            Socket peer = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+            peer.Connect(Utilities.GetIPAddress(), 6581);
+            Until(() => Shows(form, "pnlConnected"));
+            return peer;
+        }
+
+        /// <summary>The next message but a ping that the plain socket gets while the windows run.</summary>
+        public static Message Next(Socket peer, int seconds = 5)
+        {
+            Message message = null;
+            Until(() => (message = Messaging.Receive(peer, 100)) != null && message.Type != MessageType.Ping, seconds);
+            return message;
+        }
+
+        public static bool Listens()
+        {
+            try
+            {
+                using (TcpClient client = new TcpClient())
+                    client.Connect(Utilities.GetIPAddress(), 6581);
+                return true;
+            }
+            catch (SocketException)
+            {
+                return false;
+            }
+        }
+
+        public static string NewFolder()
+        {
+            string folder = System.IO.Path.Combine(System.IO.Path.GetTempPath(), System.IO.Path.GetRandomFileName());
+            System.IO.Directory.CreateDirectory(folder);
+            return folder;
+        }
+
+        /// <summary>Closes the windows and frees their port and link, as the end of the process does.</summary>
+        public static void Close(params Form1[] forms)
+        {
+            foreach (Form1 form in forms)
+            {
+                form.Close();
+                Field<TcpListener>(form, "listener").Stop();
+                Socket connection = Field<Socket>(form, "connection");
+                if (connection != null)
+                    connection.Close();
+            }
         }
     }
 }
