@@ -1,7 +1,8 @@
 using System;
+using System.Collections.Generic;
 using System.IO;
 using System.Net.Sockets;
-using System.Text;
+using System.Reflection;
 using System.Windows.Forms;
 using Xunit;
 
@@ -142,12 +143,12 @@ namespace konnektor.Tests
                 {
                     Ui.Field<FolderBrowserDialog>(form, "fileDestinationDialog").SelectedPath = folder;
                     Ui.Accept = true;
-                    Messaging.Send(new Message(MessageType.FileSendRequest, list("a.bin", 0)), peer);
+                    Messaging.Send(new Message(MessageType.FileSendRequest, body("serializeFileList", new Dictionary<string, long> { { "a.bin", 0 } })), peer);
                     Assert.Equal(MessageType.FileSendAccept, Ui.Next(peer).Type);
 
                     // The first name was never announced: only the second is answered and written.
-                    Messaging.Send(new Message(MessageType.BlockStartRequest, name("b.bin")), peer);
-                    Messaging.Send(new Message(MessageType.BlockStartRequest, name("a.bin")), peer);
+                    Messaging.Send(new Message(MessageType.BlockStartRequest, body("serializeName", "b.bin")), peer);
+                    Messaging.Send(new Message(MessageType.BlockStartRequest, body("serializeName", "a.bin")), peer);
                     Assert.Equal(MessageType.BlockStartAccept, Ui.Next(peer).Type);
                     Messaging.Send(new Message(MessageType.SendingEnded), peer);
                     Assert.Equal(MessageType.Disconnecting, Ui.Next(peer).Type);
@@ -261,22 +262,10 @@ namespace konnektor.Tests
             Ui.Call(form, "pnlConnected_DragDrop", new DragEventArgs(data, 0, 0, 0, DragDropEffects.All, DragDropEffects.All));
         }
 
-        // The file list and name bodies as the sending side writes them.
-        static byte[] list(string file, long length)
+        // The file list and name bodies, written by the sending side's own methods.
+        static byte[] body(string method, object value)
         {
-            MemoryStream stream = new MemoryStream();
-            BinaryWriter writer = new BinaryWriter(stream, Encoding.UTF8);
-            writer.Write(1);
-            writer.Write(file);
-            writer.Write(length);
-            return stream.ToArray();
-        }
-
-        static byte[] name(string file)
-        {
-            MemoryStream stream = new MemoryStream();
-            new BinaryWriter(stream, Encoding.UTF8).Write(file);
-            return stream.ToArray();
+            return (byte[])typeof(Form1).GetMethod(method, BindingFlags.Static | BindingFlags.NonPublic).Invoke(null, new object[] { value });
         }
     }
 }
