@@ -628,11 +628,12 @@ namespace konnektor
             if (IPAddress.TryParse(tAddress.Text, out address))
             {
                 connection = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                // The state is set first, as connectEnd may run before BeginConnect returns.
+                pinged = false;
+                state = State.Connecting;
                 // BeginConnect returns at once. connectEnd reports the result through the
                 // Connected flag.
                 connection.BeginConnect(address, 6581, new AsyncCallback(this.connectEnd), null);
-                pinged = false;
-                state = State.Connecting;
                 updateGUI();
             }
             else
