@@ -147,6 +147,9 @@ namespace konnektor.Tests
             foreach (Form1 form in forms)
             {
                 form.Close();
+                // A window whose close Mono ignored keeps ticking, and would listen again.
+                Field<System.Windows.Forms.Timer>(form, "tCheckConnection").Stop();
+                Field<System.Windows.Forms.Timer>(form, "tCheckListener").Stop();
                 Field<TcpListener>(form, "listener").Stop();
                 Socket connection = Field<Socket>(form, "connection");
                 if (connection != null)
