@@ -21,6 +21,7 @@ namespace konnektor.Tests
         public static readonly List<string> Boxes = new List<string>();
         /// <summary>How the next folder dialog is answered: OK when true, else Cancel.</summary>
         public static bool Accept;
+        static readonly List<Form> answered = new List<Form>();
 
         public static Form1 Open()
         {
@@ -49,7 +50,13 @@ namespace konnektor.Tests
                 top.DialogResult = Accept ? DialogResult.OK : DialogResult.Cancel;
             else
             {
-                Boxes.Add((string)top.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(top));
+                // A box stays open until its close comes back through the X server, which may take
+                // longer than a tick: it is closed again but counted once.
+                if (!answered.Contains(top))
+                {
+                    answered.Add(top);
+                    Boxes.Add((string)top.GetType().GetField("msgbox_text", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(top));
+                }
                 top.BeginInvoke(new MethodInvoker(top.Close));
             }
         }
