@@ -8,6 +8,9 @@ using System.Windows.Forms;
 
 namespace konnektor {
     public class Messaging {
+        // A message that its wait ran out on, with its size bytes, kept for the next call on the socket.
+        private static Dictionary<Socket, KeyValuePair<byte[], MemoryStream>> unfinished = new Dictionary<Socket, KeyValuePair<byte[], MemoryStream>>();
+
         /// <summary>
         /// Sends a Message over a Socket.
         /// </summary>
@@ -29,7 +32,7 @@ namespace konnektor {
         /// Receives a Message over a Socket.
         /// </summary>
         /// <param name="socket">Open Socket to the remote sender.</param>
-        /// <param name="Timeout">Maximum milliseconds to wait for a complete Message.</param>
+        /// <param name="Timeout">Number of 10 millisecond waits for the rest of a Message. What has come when they run out is kept for the next call.</param>
         /// <returns>Complete Message, or null.</returns>
         public static Message Receive(Socket socket, int Timeout) {
             // don't try to work with a null parameter
@@ -40,9 +43,12 @@ namespace konnektor {
                 return null;
 
             try {
-                if ( socket.Available >= 4 ) {
-                    byte[] ByteSize = new byte[4];
-                    socket.Receive(ByteSize, 0, 4, SocketFlags.None);
+                KeyValuePair<byte[], MemoryStream> kept;
+                if ( unfinished.TryGetValue(socket, out kept) || socket.Available >= 4 ) {
+                    unfinished.Remove(socket);
+                    byte[] ByteSize = kept.Key ?? new byte[4];
+                    if ( kept.Key == null )
+                        socket.Receive(ByteSize, 0, 4, SocketFlags.None);
                     uint Size = BitConverter.ToUInt32(ByteSize, 0);
 
                     // a message always carries its 32 byte header and must fit in a byte array
@@ -50,9 +56,9 @@ namespace konnektor {
                         return null;
 
                     // collect the body as it arrives, so memory grows with the bytes actually received
-                    int Read = 0;
+                    MemoryStream body = kept.Value ?? new MemoryStream();
+                    int Read = (int)body.Length;
                     int total = (int)Size - 4;
-                    MemoryStream body = new MemoryStream();
                     byte[] chunk = new byte[1024];
 
                     // attempt to grab data from socket
@@ -62,8 +68,10 @@ namespace konnektor {
                             Timeout--; 
                         }
 
-                        if ( Timeout == 0 )
+                        if ( socket.Available == 0 ) {
+                            unfinished[socket] = new KeyValuePair<byte[], MemoryStream>(ByteSize, body);
                             return null;
+                        }
 
                         int remaining = total - Read;
                         int count = Math.Min(Math.Min(socket.Available, remaining), chunk.Length);

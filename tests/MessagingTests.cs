@@ -30,6 +30,16 @@ namespace konnektor.Tests
                     Assert.Equal(body, message.GetData());
 
                     Assert.Null(Messaging.Receive(receiver, 100));
+
+                    // A message whose wait runs out is finished by the next call, and a timeout of
+                    // 0 takes what has already come.
+                    Message sent = new Message(MessageType.BlockSend, body);
+                    sender.Send(sent.Data, 0, 500, SocketFlags.None);
+                    Thread.Sleep(100);
+                    Assert.Null(Messaging.Receive(receiver, 1));
+                    sender.Send(sent.Data, 500, (int)sent.Size - 500, SocketFlags.None);
+                    Thread.Sleep(100);
+                    Assert.Equal(body, Messaging.Receive(receiver, 0).GetData());
                 }
             }
         }
