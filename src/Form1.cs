@@ -741,7 +741,7 @@ namespace konnektor
                 }
 
                 // In the demo the loop always ends after the first dropped entry. If that entry is
-                // not an existing file, an empty list is requested.
+                // not an existing file, nothing is offered.
                 if (fullVersion == false)
                 {
                     
@@ -749,6 +749,9 @@ namespace konnektor
                 }
 
             }
+
+            if (fileNames.Count == 0)
+                return;
 
             Message Message = new Message(MessageType.FileSendRequest, serializeFileList(fileNames));
             Messaging.Send(Message, connection);

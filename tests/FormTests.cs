@@ -173,6 +173,9 @@ namespace konnektor.Tests
             {
                 Ui.Field<FolderBrowserDialog>(pair[0], "fileDestinationDialog").SelectedPath = folder;
                 Ui.Accept = false;
+                // A folder is no file: nothing is offered.
+                drop(pair[1], folder);
+                Assert.True(Ui.Shows(pair[1], "pnlConnected"));
                 drop(pair[1], file);
                 Assert.True(Ui.Shows(pair[1], "pnlTransfer"));
                 Assert.True(Ui.Until(() => Ui.Shows(pair[1], "pnlConnected")));
