@@ -46,7 +46,8 @@ namespace konnektor
         /// On the sender, fileStreamIndex is the read offset into fsOut. On the receiver, it counts
         /// the bytes written to fsIn.
         /// </summary>
-        private int fileListIndex, fileStreamIndex;
+        private int fileListIndex;
+        private long fileStreamIndex;
         private FileStream fsOut, fsIn;
         private bool fileSendEnded;
         private string destination;
@@ -376,8 +377,8 @@ namespace konnektor
                         fileSendEnded = false;
                         // With fileStreamIndex at 0, a 700000-byte file gives a first block of
                         // 500000. A zero-length file sends one empty block and ends at once.
-                        byte[] bytes = new byte[Math.Min(blockSize, (int)fsOut.Length - fileStreamIndex)];
-                        fileStreamIndex += fsOut.Read(bytes, 0, Math.Min(blockSize, (int)fsOut.Length - fileStreamIndex));
+                        byte[] bytes = new byte[Math.Min(blockSize, fsOut.Length - fileStreamIndex)];
+                        fileStreamIndex += fsOut.Read(bytes, 0, (int)Math.Min(blockSize, fsOut.Length - fileStreamIndex));
 
                         // The end is only recorded here. The move to the next file waits for the
                         // peer's BlockReceived.
@@ -439,8 +440,8 @@ namespace konnektor
                         {
                             // Continuing from offset 1000000 in a 1,200,000-byte file reads the
                             // last 200000 bytes.
-                            byte[] bytes = new byte[Math.Min(blockSize, (int)fsOut.Length - fileStreamIndex)];
-                            fileStreamIndex += fsOut.Read(bytes, 0, Math.Min(blockSize, (int)fsOut.Length - fileStreamIndex));
+                            byte[] bytes = new byte[Math.Min(blockSize, fsOut.Length - fileStreamIndex)];
+                            fileStreamIndex += fsOut.Read(bytes, 0, (int)Math.Min(blockSize, fsOut.Length - fileStreamIndex));
 
                             if (fileStreamIndex == fsOut.Length)
                                 fileSendEnded = true;

@@ -189,6 +189,34 @@ namespace konnektor.Tests
         }
 
         [Fact]
+        public void FileOfMoreThanTwoGigabytesGoesOutInFullBlocks()
+        {
+            string file = Path.Combine(Ui.NewFolder(), "large.bin");
+            using (FileStream stream = File.Create(file))
+                stream.SetLength(int.MaxValue + 1001L);
+            Form1 form = Ui.Open();
+            try
+            {
+                using (Socket peer = Ui.Peer(form))
+                {
+                    drop(form, file);
+                    Assert.Equal(MessageType.FileSendRequest, Ui.Next(peer).Type);
+                    Messaging.Send(new Message(MessageType.FileSendAccept), peer);
+                    Assert.Equal(MessageType.BlockStartRequest, Ui.Next(peer).Type);
+                    Messaging.Send(new Message(MessageType.BlockStartAccept), peer);
+                    Assert.Equal(500000, Ui.Next(peer).GetData().Length);
+                    Messaging.Send(new Message(MessageType.BlockReceived), peer);
+                    Assert.Equal(500000, Ui.Next(peer).GetData().Length);
+                }
+            }
+            finally
+            {
+                Ui.Close(form);
+                File.Delete(file);
+            }
+        }
+
+        [Fact]
         public void PingsKeepAnIdleLinkUp()
         {
             Form1[] pair = Ui.Pair();
