@@ -434,7 +434,10 @@ namespace konnektor
                                 }
                             }
                             else // Next file.
+                            {
+                                fsOut.Close();
                                 handleMessage(new Message(MessageType.FileSendAccept));
+                            }
                         }
                         else // Continue sending the same file.
                         {
