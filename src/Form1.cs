@@ -592,7 +592,9 @@ namespace konnektor
                         pnlTransfer.Hide();
                         pnlConnected.Show();
                         // Entering Connected is what starts polling. The timer is not started for
-                        // any other state.
+                        // any other state. As on an accepted link, no second peer is listened for.
+                        tCheckListener.Stop();
+                        listener.Stop();
                         tCheckConnection.Start();
                     } break;
 
