@@ -664,6 +664,7 @@ namespace konnektor
             else // Connection error.
             {
                 MessageBox.Show("There is no one at that address " + tAddress.Text, "Error", MessageBoxButtons.OK, MessageBoxIcon.Error);
+                connection.Close();
                 this.state = State.Listening;
             }
             comCount = 0;
