@@ -75,11 +75,11 @@ namespace konnektor
             pnlTransfer.Location = pnlConnect.Location;
 
             // Get the local IP Address.
-            string temp = Utilities.GetIPAddress().ToString();
+            string localAddress = Utilities.GetIPAddress().ToString();
 
-            if (!String.IsNullOrEmpty(temp))
+            if (!String.IsNullOrEmpty(localAddress))
             {
-                homeAddress = temp;
+                homeAddress = localAddress;
 
                 // With only a loopback address, the target box is prefilled so the machine can
                 // connect to itself.
@@ -326,8 +326,8 @@ namespace konnektor
 
                         // names fixes one order for the keys, so fileListIndex picks the same file
                         // on every call.
-                        foreach (String string_ in fileNames.Keys)
-                            names.Add(string_);
+                        foreach (String name in fileNames.Keys)
+                            names.Add(name);
 
                         // This case also starts each following file, after BlockReceived has
                         // advanced fileListIndex.
@@ -498,18 +498,18 @@ namespace konnektor
                 double length = 0;
                 // The sum is kept in KB. For example, 2,097,152 bytes gives 2048 KB, which is
                 // above 1024, so it shows as 2.00 MB.
-                foreach (long length_ in fileNames.Values)
-                    length += (double)length_ / 1024;
+                foreach (long fileLength in fileNames.Values)
+                    length += (double)fileLength / 1024;
 
-                string string_ = " KB";
+                string unit = " KB";
 
                 if (length > 1024)
                 {
                     length /= 1024;
-                    string_ = " MB";
+                    unit = " MB";
                 }
                 totalBytesReceived = 0;
-                lBytes.Text = "/" + length.ToString("N") + string_;
+                lBytes.Text = "/" + length.ToString("N") + unit;
                 // Switching to the short interval speeds up polling for the incoming blocks.
                 tCheckConnection.Interval = sendingTime;
             }
