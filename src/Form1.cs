@@ -378,7 +378,7 @@ namespace konnektor
                         // With fileStreamIndex at 0, a 700000-byte file gives a first block of
                         // 500000. A zero-length file sends one empty block and ends at once.
                         byte[] bytes = new byte[Math.Min(blockSize, fsOut.Length - fileStreamIndex)];
-                        fileStreamIndex += fsOut.Read(bytes, 0, (int)Math.Min(blockSize, fsOut.Length - fileStreamIndex));
+                        fileStreamIndex += fsOut.Read(bytes, 0, bytes.Length);
 
                         // The end is only recorded here. The move to the next file waits for the
                         // peer's BlockReceived.
@@ -444,7 +444,7 @@ namespace konnektor
                             // Continuing from offset 1000000 in a 1,200,000-byte file reads the
                             // last 200000 bytes.
                             byte[] bytes = new byte[Math.Min(blockSize, fsOut.Length - fileStreamIndex)];
-                            fileStreamIndex += fsOut.Read(bytes, 0, (int)Math.Min(blockSize, fsOut.Length - fileStreamIndex));
+                            fileStreamIndex += fsOut.Read(bytes, 0, bytes.Length);
 
                             if (fileStreamIndex == fsOut.Length)
                                 fileSendEnded = true;
